@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using Event = Teldebex.Session.Event;
+
+public class HostClientHelper : NetworkBehaviour
+{
+    
+}

@@ -1,0 +1,9 @@
+namespace MP
+{
+	/// <summary>
+	/// Adds nothing; every behaviour comes from MPBaseWeapon unchanged.
+	/// </summary>
+	public class MPWeapon : MPBaseWeapon
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using MP.Ball;
+using MP.Player;
+using MP;
+
+namespace MP.Referee
+{
+    /// <summary>
+    /// Adds nothing to BaseReferee; all match behaviour comes from the base class.
+    /// </summary>
+    public class CaptureFlagReferee : BaseReferee {
+    }
+}

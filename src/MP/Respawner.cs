@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace MP
+{
+	public class Respawner : MonoBehaviour
+	{
+	}
+}
