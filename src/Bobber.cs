@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class Bobber : MonoBehaviour {
 	[SerializeField] private float height = 1.5f;
 	[SerializeField] private float speed = 0.3f;
+	Vector3 start;
 
 	void Start () {
 		// The rest position is taken once, so moving the object later does not move its bob

@@ -9,11 +9,14 @@ public partial class ChinUpRotate : MonoBehaviour {
 
     public float targetXRoDegrees = 0f;
     RaycastHit hit;
+    Quaternion bRo;
+    Vector3 eul, cur_Euler;
 
     void Start()
     {
         // Rest pose the head eases back to when no ground is ahead.
         bRo = transform.localRotation;
+        StartCoroutine(KeepChinUp());
     }
 
     IEnumerator KeepChinUp()

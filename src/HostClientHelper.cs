@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using Event = Teldebex.Session.Event;
 
 public class HostClientHelper : NetworkBehaviour
 {

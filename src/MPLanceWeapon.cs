@@ -26,6 +26,7 @@ public class MPLanceWeapon : MPBaseWeapon
 	public override void ErsatzOnStartAuthority()
 	{
 		base.ErsatzOnStartAuthority();
+		SetupCollider();
 	}
 
 	public override void ErsatsOnStartClient()
@@ -35,8 +36,21 @@ public class MPLanceWeapon : MPBaseWeapon
 
 	private void SetupCollider()
 	{
+		collder.GetComponent<CollisionCallback>().OnTEnter.AddListener(HandleLanceHit);
+	}
 
-
+	/// <summary>
+	/// A car of another team touched by the lance while it deals damage is hurt and pushed away,
+	/// then the cooldown starts.
+	/// </summary>
+	void HandleLanceHit(CollisionCallback.CollisionCallbackTriggerInfo info)
+	{
+		MPCarController victim = info.collider.GetComponentInParent<MPCarController>();
+		if (!shouldDealDamage || !victim || victim.team == car.team)
+			return;
+		victim.GetComponent<Health>().TakeDamage(new DamageInfo { damage = (int)LanceDamage, damagerNinstID = car.netId });
+		victim.GetComponent<Rigidbody>().AddForce((victim.transform.position - transform.position).normalized * LancePushForce);
+		StartCoroutine(Cooldown());
 	}
 
 	/// <summary>

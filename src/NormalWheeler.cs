@@ -12,6 +12,7 @@ public partial class NormalWheeler : MonoBehaviour {
 
 	[SerializeField]
 	private GameObject[] m_WheelMeshes = new GameObject[4];
+	private Quaternion[] m_WheelMeshLocalRotations;
 
 	WaypointProgressTracker waypointTracker;
 	TrackTracker trackTracker;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using MP.Util;
 using MP;
+using FENLEVIA.Util;
 
 //Coins and Items
 public class Pickup : NetworkBehaviour

@@ -8,6 +8,14 @@ public partial class SyncPosition : NetworkBehaviour
 
     NetworkManager nman;
     bool valid;
+    RBSyncData _target;
+
+    public struct RBSyncData
+    {
+        public Vector3 pos;
+        public Quaternion rot;
+        public Vector3 velocity;
+    }
 
     void Start()
     {

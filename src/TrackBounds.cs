@@ -43,7 +43,7 @@ public class SurveyTrack : MonoBehaviour {
         Span span = new Span();
 
         List<Span> goodKeys = new List<Span>();
-        while (currentDist < minDist) {
+        while (currentDist < waypoints.Length) {
             rp = waypoints.GetRoutePoint(minDist + currentDist);
 
             if (SectionAt(rp, out ts) ) {

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial struct TrackSection {
+	public Vector3 normal, forward, position;
 
 	public Vector3 GetRight()
 	{

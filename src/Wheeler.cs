@@ -16,6 +16,7 @@ public partial class Wheeler : MonoBehaviour
 
     [SerializeField]
     GameObject[] m_WheelMeshes = new GameObject[4];   // An array of the wheels Meshes. You can get the ones you need like: FLWheel, FRWHeel, ...
+    Quaternion[] m_WheelMeshLocalRotations;
 
     public float motorTorque = 40f;
     public float steerAngle = 30f;

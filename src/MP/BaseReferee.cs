@@ -131,11 +131,12 @@ namespace MP {
 
         }
         /// <summary>
-        /// Subclasses must override this; RpcWinSeq calls it on every client when the win sequence
-        /// finishes.
+        /// The shared part of a reset, which RpcWinSeq runs on every client when the win sequence
+        /// finishes: someone may win again, and OnReset is raised.
         /// </summary>
         virtual protected void Reset() {
-            throw new System.Exception("please override");
+            SomeoneWon = false;
+            OnReset.Invoke();
         }
 
         /// <summary>
@@ -238,7 +239,7 @@ namespace MP {
         private void _ProposeWinner(Team winTeam) {
             if (SomeoneWon) return;
             SomeoneWon = true;
-            throw new System.Exception("winning not impl in this mode");
+            WinAndReset(winTeam);
         }
         [Server]
         virtual protected void WinAndReset(Team winTeam) {

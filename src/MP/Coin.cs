@@ -47,9 +47,9 @@ namespace MP
         [ClientRpc]
         public void RpcGetAcquired()
         {
-            // No float is greater than float.MaxValue, so this branch never runs and the coin is
-            // never destroyed here.
-            if (RespawnTime > float.MaxValue)
+            // A RespawnTime of float.MaxValue (a coin dropped by ItemSpawner) means it never comes
+            // back, so it is destroyed.
+            if (RespawnTime >= float.MaxValue)
             {
                 //Destroy object
                 Destroy(gameObject);

@@ -50,6 +50,7 @@ public abstract partial class MPBaseWeapon : MonoBehaviour
 	protected bool isDeployed;
 
 	protected MPCarController car;
+	protected Quaternion baseLauchPointRo;
 
 	public int ammo {
 		get;

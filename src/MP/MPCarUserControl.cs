@@ -2,7 +2,6 @@ using Teldebex.Cameras;
 using MP.UI;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 using UnityStandardAssets.CrossPlatformInput;
 
 namespace MP

@@ -1,6 +1,8 @@
 using UnityEngine;
 namespace MP{
 	public partial struct Segment {
+		public Vector3 A, B;
+
 		/// <summary>
 		/// The endpoints are interpolated independently. Vector3.Lerp clamps i to [0, 1].
 		/// </summary>

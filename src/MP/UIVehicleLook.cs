@@ -81,7 +81,7 @@ namespace MP.UI
         {
             vehicleWidget.susanWidget.gameObject.SetActive(true);
             wardrobe = FindObjectOfType<Wardrobe>();
-            avatarI = Instantiate(wardrobe.GetAvatar((LoadOut.AvatarE)EUtils.ModNegative((int)ava, (int)LoadOut.AvatarE.Size)).prefab);
+            avatarI = Instantiate(wardrobe.GetAvatar((LoadOut.AvatarE)EUtils.ModNegative((int)ava, (int)LoadOut.AvatarE.NumAvatars)).prefab);
             HandleSwitchedVehicleLook();
         }
         public void Init()

@@ -1,6 +1,7 @@
 using UnityEngine.Networking;
 using MP;
 using MP.Util;
+using FENLEVIA.Util;
 namespace Unity
 {
     public class GeneratedNetworkCode

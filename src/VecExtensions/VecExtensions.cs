@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace VecExtensions
 {
-    public static class VecExtensions
+    public static partial class VecExtensions
     {
 
         /**
@@ -68,9 +68,8 @@ namespace VecExtensions
 
 
         /// <summary>
-        /// Wraps t into [0, l) but measures negatives back from l, so t = -1, l = 4 gives 3. A
-        /// negative exact multiple (t = -4) gives l itself, not 0. Returns -1 when l is zero or
-        /// negative.
+        /// Wraps t into [0, l) but measures negatives back from l, so t = -1, l = 4 gives 3 and
+        /// t = -4 gives 0. Returns -1 when l is zero or negative.
         /// </summary>
         public static float RepeatWrapNeg(float t, float l)
         {
@@ -79,7 +78,7 @@ namespace VecExtensions
             if (t < 0)
             {
                 float z = Mathf.Repeat(-1f * t, l);
-                return l - z;
+                return z == 0 ? 0 : l - z;
             }
             return Mathf.Repeat(t, l);
         }
@@ -142,6 +141,10 @@ namespace VecExtensions
             // C# % keeps the sign of the dividend, so (-3) % 4 is -3, not 1. A zero in m throws
             // DivideByZeroException.
             return new Vector3Int(v.x % m.x, v.y % m.y, v.z % m.z);
+        }
+        public static Vector3 Sign(this Vector3 v)
+        {
+            return new Vector3(Mathf.Sign(v.x), Mathf.Sign(v.y), Mathf.Sign(v.z));
         }
         public static Vector3Int Sign(this Vector3Int v)
         {

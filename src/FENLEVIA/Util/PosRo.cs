@@ -4,6 +4,10 @@ namespace FENLEVIA.Util
 {
 	public partial struct PosRo
 	{
+		public Vector3 pos;
+		public Vector3 forward;
+		public Quaternion ro;
+
 		public static PosRo From(Transform t)
 		{
 			return new PosRo{ pos = t.position, forward=t.forward, ro = t.rotation };

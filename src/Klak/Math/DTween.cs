@@ -4,6 +4,10 @@ namespace Klak.Math
 {
     partial struct DTweenVector3
     {
+        public Vector3 position;
+        public Vector3 velocity;
+        public float omega;
+
         /// <summary>
         /// This starts at rest with zero velocity. Omega sets the tween's speed.
         /// </summary>
@@ -28,6 +32,10 @@ namespace Klak.Math
 
     partial struct DTweenQuaternion
     {
+        public Quaternion rotation;
+        public Vector4 velocity;
+        public float omega;
+
         public DTweenQuaternion(Quaternion rotation, float omega)
         {
             this.rotation = rotation;

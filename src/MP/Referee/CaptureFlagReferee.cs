@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using MP.Ball;
-using MP.Player;
 using MP;
 
 namespace MP.Referee

@@ -32,6 +32,16 @@ namespace UnityEngine.Networking
 
         void Update()
         {
+            // Both being active means this instance hosts; only then does X stop it, whether or
+            // not the HUD shows.
+            if (NetworkServer.active && NetworkClient.active)
+            {
+                if (Input.GetKeyDown(KeyCode.X))
+                {
+                    manager.StopHost();
+                }
+            }
+
             if (!showGUI)
                 return;
 
@@ -54,15 +64,6 @@ namespace UnityEngine.Networking
                 if (Input.GetKeyDown(KeyCode.C))
                 {
                     manager.StartClient();
-                }
-            }
-
-            // Both being active means this instance hosts; only then does X stop it.
-            if (NetworkServer.active && NetworkClient.active)
-            {
-                if (Input.GetKeyDown(KeyCode.X))
-                {
-                    manager.StopHost();
                 }
             }
         }
