@@ -24,6 +24,11 @@ namespace UnityEngine
         /// <summary>Starts a new, empty world: no objects, time 0, no keys held, nothing networked.</summary>
         public static void Reset()
         {
+            foreach (var go in s_Objects)
+            {
+                go.m_Destroyed = true;
+                foreach (var c in go.m_Components) c.m_Destroyed = true;
+            }
             s_Objects.Clear();
             s_Routines.Clear();
             s_Destroys.Clear();

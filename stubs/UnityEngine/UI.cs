@@ -30,10 +30,7 @@ namespace UnityEngine.UI
         public string text { get { return m_Text; } set { m_Text = value; } }
     }
 
-    public class Toggle : MonoBehaviour
-    {
-        public bool isOn;
-    }
+    public class Toggle : MonoBehaviour { }
 }
 
 namespace UnityEngine.AI
