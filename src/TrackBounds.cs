@@ -138,7 +138,9 @@ public class SurveyTrack : MonoBehaviour {
 
         for (int i = 0; i < 360; i++) {
             Quaternion q = Quaternion.AngleAxis(((float)i / 360) * 360, forward);
-            ray.direction = q * Vector3.right;
+            // Turns a direction square to forward, so the sweep covers the full circle whichever
+            // way the route runs.
+            ray.direction = q * Vector3.Cross(forward, Vector3.up).normalized;
             if (CastGround(ray, out hit)) {
                 foundSingle = (hit.point - pos);
                 didFind = true;

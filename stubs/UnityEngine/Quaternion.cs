@@ -51,7 +51,7 @@ namespace UnityEngine
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude < 0.5f) return identity;
             Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(MathF.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+            if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(MathF.Abs(f.y) < 0.9f ? Vector3.up : new Vector3(0f, 0f, -f.y), f);
             r = r.normalized;
             Vector3 u = Vector3.Cross(f, r);
             float tr = r.x + u.y + f.z, s;
