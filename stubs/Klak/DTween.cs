@@ -4,6 +4,10 @@ using UnityEngine;
 
 namespace Klak.Math
 {
+    // The library's part of the tween structs, which src declares without an access modifier.
+    public partial struct DTweenVector3 { }
+    public partial struct DTweenQuaternion { }
+
     public static class DTween
     {
         /// <summary>One frame of a critically damped spring toward target; omega is its speed.</summary>
