@@ -14,7 +14,6 @@ namespace UnityEngine
         public static Color blue => new Color(0f, 0f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
         public static bool operator ==(Color x, Color y)
         {

@@ -110,12 +110,6 @@ namespace UnityEngine
             return Mix(a, b, MathF.Sin((1f - t) * th) / s, MathF.Sin(t * th) / s);
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Math.Clamp(t, 0f, 1f);
-            return Mix(a, b, 1f - t, Dot(a, b) < 0f ? -t : t).normalized;
-        }
-
         static Quaternion Mix(Quaternion a, Quaternion b, float wa, float wb) =>
             new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 

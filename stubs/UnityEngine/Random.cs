@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random(0);
-        public static void InitState(int seed) => rng = new System.Random(seed);
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
         public static int Range(int minInclusive, int maxExclusive) =>

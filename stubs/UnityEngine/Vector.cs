@@ -42,11 +42,6 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Math.Clamp(t, 0f, 1f); return a + (b - a) * t; }
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 normal)
-        {
-            float n2 = Dot(normal, normal);
-            return n2 < float.Epsilon ? v : v - normal * (Dot(v, normal) / n2);
-        }
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
         {
             t = Math.Clamp(t, 0f, 1f);
