@@ -141,7 +141,8 @@ namespace MP {
             }
             else if (ammoPack)
             {
-                if (m_Arsenal.GetDeployed()) m_Arsenal.GetDeployed().AddAmmo(ammoPack.amount);
+                var deployed = m_Arsenal.GetDeployed();
+                if (deployed) deployed.AddAmmo(ammoPack.amount);
             }
             else
             {

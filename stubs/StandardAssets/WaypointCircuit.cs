@@ -14,14 +14,17 @@ namespace UnityStandardAssets.Utility
             public Vector3 direction;
         }
 
-        /// <summary>The length of the whole loop, the last waypoint back to the first included.</summary>
+        /// <summary>The length of the whole loop, the last waypoint back to the first included, measured on first use.</summary>
         public float Length
         {
             get
             {
-                distances = new float[waypoints.Length + 1];
-                for (int i = 1; i <= waypoints.Length; i++)
-                    distances[i] = distances[i - 1] + (waypoints[i % waypoints.Length].position - waypoints[i - 1].position).magnitude;
+                if (distances == null)
+                {
+                    distances = new float[waypoints.Length + 1];
+                    for (int i = 1; i <= waypoints.Length; i++)
+                        distances[i] = distances[i - 1] + (waypoints[i % waypoints.Length].position - waypoints[i - 1].position).magnitude;
+                }
                 return distances[waypoints.Length];
             }
         }

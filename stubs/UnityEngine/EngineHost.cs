@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         internal static List<GameObject> s_Objects = new List<GameObject>();
-        internal static bool s_Loading = true, s_InFixedStep;
+        internal static bool s_Loading = true;
         internal static double s_Time;
         internal static int s_Frame;
         internal static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_HeldBefore = new HashSet<KeyCode>();
@@ -93,11 +93,9 @@ namespace UnityEngine
             s_Frame++;
             s_Time += FixedStep;
             foreach (var mb in Behaviours()) if (!mb.m_Started && mb && mb.gameObject.activeInHierarchy) { mb.m_Started = true; Call(mb, "Start", null); }
-            s_InFixedStep = true;
             foreach (var mb in Behaviours()) if (mb) Call(mb, "FixedUpdate", null);
             foreach (var rb in LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>())) rb.Step(FixedStep);
             Resume(r => r.m_Wait is WaitForFixedUpdate);
-            s_InFixedStep = false;
             foreach (var mb in Behaviours()) if (mb && mb.enabled) Call(mb, "Update", null);
             Resume(r => r.m_Frame < s_Frame && (r.m_Wait == null || r.m_Wait is WaitForSeconds w && s_Time >= r.m_Until - 1e-6));
             foreach (var d in s_Destroys.Where(d => d.Value <= s_Time + 1e-6).ToArray())
