@@ -29,6 +29,7 @@ public class SurveyTrack : MonoBehaviour {
     Span[] keys;
     //this will generate areas for you.
     public void Survey() {
+        lookup.Clear();
 
         // Samples the circuit every resolution and keeps the points where ground is found. Each is
         // keyed by a span one resolution wide centred on it: distance 10 with resolution 1 gives

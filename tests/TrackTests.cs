@@ -57,15 +57,12 @@ public class TrackTests
         var track = Track();
         var floor = new GameObject("Floor").AddComponent<Rigidbody>();
         floor.transform.position = new Vector3(0, 5, 0);
-        var car = new GameObject("Car");
-        car.transform.position = new Vector3(10.5f, 1, 4);
+        var wheels = Car(new Vector3(10.5f, 1, 4), floor);
+        var car = wheels[0].transform.parent.gameObject;
         car.transform.rotation = Quaternion.Euler(0, 0, 30);
-        var rb = car.AddComponent<Rigidbody>();
+        var rb = car.GetComponent<Rigidbody>();
         rb.mass = 1000;
         rb.velocity = new Vector3(0, 0, 10);
-        var wheels = Enumerable.Range(0, 4).Select(i => EngineHost.Child(car, "Wheel" + i).AddComponent<WheelCollider>()).ToArray();
-        EngineHost.Set(car.AddComponent<NormalWheeler>(), "floor", floor);
-        EngineHost.Set(car.GetComponent<NormalWheeler>(), "m_WheelMeshes", wheels.Select(w => w.gameObject).ToArray());
 
         EngineHost.Hold(KeyCode.W, KeyCode.A);
         EngineHost.Frame();
@@ -78,5 +75,28 @@ public class TrackTests
         Assert.True(Quaternion.Slerp(Quaternion.identity, Quaternion.LookRotation(section.normal), .2f) == floor.rotation);
         // Down along the section's normal, not the rolled car's own down: 2000 x speed 10 x 0.02 / 1000.
         Assert.Equal("(0.0, -0.4, 10.0)", rb.velocity.ToString());
+    }
+
+    // A car with four wheels and a NormalWheeler at pos; gives its wheels.
+    static WheelCollider[] Car(Vector3 pos, Rigidbody floor)
+    {
+        var car = new GameObject("Car");
+        car.transform.position = pos;
+        car.AddComponent<Rigidbody>();
+        var wheels = Enumerable.Range(0, 4).Select(i => EngineHost.Child(car, "Wheel" + i).AddComponent<WheelCollider>()).ToArray();
+        EngineHost.Set(car.AddComponent<NormalWheeler>(), "floor", floor);
+        EngineHost.Set(car.GetComponent<NormalWheeler>(), "m_WheelMeshes", wheels.Select(w => w.gameObject).ToArray());
+        return wheels;
+    }
+
+    [Fact]
+    public void TwoCarsOnOneSurveyedTrackBothDrive()
+    {
+        Track();
+        var wheels = Car(new Vector3(10.5f, 1, 4), new GameObject("Floor").AddComponent<Rigidbody>())
+            .Concat(Car(new Vector3(4, 1, .5f), new GameObject("Floor").AddComponent<Rigidbody>())).ToArray();
+        EngineHost.Hold(KeyCode.W);
+        EngineHost.Frame();
+        Assert.All(wheels, w => Assert.Equal(40f, w.motorTorque));
     }
 }
