@@ -81,4 +81,15 @@ public class MagicCarpetTests
         EngineHost.Frame(205);
         Assert.False(car.isOnMagicCarpet);
     }
+
+    [Fact]
+    public void CarEnteringBesideTheMiddleStartsThere()
+    {
+        var carpet = Carpet(out var car);
+        // Beside point 12, at (10, 1, 50) on the second leg.
+        car.transform.position = new Vector3(10, 1, 52);
+        carpet.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+        var target = car.magicCarpetMoveTarget.center.position;
+        Assert.True((target - new Vector3(10, 1, 50)).magnitude < 6, target.ToString());
+    }
 }

@@ -256,10 +256,11 @@ namespace MP
             else
             {
                 // we are in middle of carpet. So, move to closest next segment
-                float lastSqrMagnitude = 0f, currentSqrMagnitude = 0f;
+                float lastSqrMagnitude = 0f, currentSqrMagnitude = 0f, lastSqrDistance = 0f;
 
-                // Takes i-1 at the first i above 1 where currentSqrMagnitude changes sign against
-                // the previous value.
+                // currentSqrMagnitude is the change in squared distance to the car from the previous
+                // point. Takes i-1, where the distance stops falling, at the first i above 1 where
+                // that change flips sign.
                 for (int i = 0; i < points.Count; i++)
                 {
                     if (i == 0)
@@ -267,13 +268,16 @@ namespace MP
                         cur = points[i].center;
                         currentSqrMagnitude = (cur.position - car.transform.position).sqrMagnitude;
                         lastSqrMagnitude = currentSqrMagnitude;
+                        lastSqrDistance = currentSqrMagnitude;
                         continue;
                     }
 
                     if (i > 0)
                     {
                         next = points[i].center;
-                        currentSqrMagnitude = (next.position - car.transform.position).sqrMagnitude - currentSqrMagnitude;
+                        float sqrDistance = (next.position - car.transform.position).sqrMagnitude;
+                        currentSqrMagnitude = sqrDistance - lastSqrDistance;
+                        lastSqrDistance = sqrDistance;
                     }
                     if (i > 1 && Mathf.Sign(lastSqrMagnitude) != Mathf.Sign(currentSqrMagnitude))
                     {
