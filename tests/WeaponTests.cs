@@ -102,6 +102,16 @@ public class WeaponTests
         Assert.Equal(7, Object.FindObjectsOfType<Coin>().Length);
         health.TakeDamage(new DamageInfo { damage = 3 });
         Assert.Equal(7, Object.FindObjectsOfType<Coin>().Length);
+
+        // The lost launcher fires nothing, even with ammo, until its item is taken again.
+        void Take(Coin coin) => coin.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+        Take(Object.FindObjectsOfType<AmmoCollectCoin>().First());
+        Fire();
+        Assert.Empty(Object.FindObjectsOfType<Missile>());
+        Take(Object.FindObjectsOfType<WeaponEnableItem>().First(w => w.weaponType == MPBaseWeapon.WeaponType.RocketLauncher));
+        Take(Object.FindObjectsOfType<AmmoCollectCoin>().Single());
+        Fire();
+        Assert.Single(Object.FindObjectsOfType<Missile>());
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace MP
 
 		public MPBaseWeapon GetDeployed()
 		{
-			return deployed < 0 ? null : weapons[deployed];
+			return deployed < 0 || !weapons[deployed].available ? null : weapons[deployed];
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace MP
 		/// </summary>
 		public void DeployNext()
 		{
-			var current = GetDeployed();
+			var current = deployed < 0 ? null : weapons[deployed];
 			for (int i = 1; i <= weapons.Length; i++)
 			{
 				int next = (deployed + i) % weapons.Length;
