@@ -87,6 +87,7 @@ public class LoadOutSequence : MonoBehaviour
 
     public void Exit()
     {
+        nextButton.onClick.RemoveListener(Exit);
         uiVehicleLook.ClearLazySusan();
         loi.vehicle = (LoadOut.VehicleE)uiVehicleLook.vehicleWidget.GetPick();
         // The name is read only now, from the input hidden since the first step.

@@ -321,8 +321,8 @@ public partial class NormalWheeler : MonoBehaviour {
 			groundNormal += gc.hit.normal;
 		}
 
-		// Wheels without a hit add nothing; if none hit, the normal is zero and the look rotation
-		// has no usable up axis.
+		// Wheels without a hit add nothing; if none hit, the normal is zero and the car is not
+		// turned.
 		var projected = transform.forward.Project(groundNormal.normalized);
 
 		var lookForGround = Quaternion.LookRotation(projected, groundNormal);
@@ -334,6 +334,7 @@ public partial class NormalWheeler : MonoBehaviour {
 
 		// With a strength of 40 and a 0.02 s step, the slerp covers 80% toward ground-aligned each
 		// step; above a factor of 1 it clamps to a full snap.
+		if (groundNormal != Vector3.zero)
 		rb.MoveRotation(Quaternion.Slerp(transform.rotation, lookForGround, snapRotationToGroundStrength * Time.deltaTime));
 
 	}
@@ -351,7 +352,8 @@ public partial class NormalWheeler : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-
+		// Key-down is read once per rendered frame, so each press flips once.
+		FlipForFun();
 	}
 
 	Transform _debugCube;
@@ -417,8 +419,6 @@ public partial class NormalWheeler : MonoBehaviour {
 		CorrectToGround();
 		AddDownForce(-section.normal);
 		}
-
-		FlipForFun();
 
 		var motor = 0f;
 		if (Input.GetKey(kForward)) motor = motorTorque;

@@ -33,6 +33,8 @@ public class SoccerRef : BaseReferee {
         base.Reset();
         if (redScore == bestOf || blueScore == bestOf) {
             redScore = blueScore = 0;
+            redScoreT.text = "" + redScore;
+            blueScoreT.text = "" + blueScore;
         }
         RBUtil.Align(ball, ballSpawnPoint);
     }

@@ -43,9 +43,8 @@ public partial class SyncPosition : NetworkBehaviour
         // of 100 ms gives 0.05 s.
         var delaySecondsAhead = nman.client.GetRTT() / 2000f;
 
-        // Uses the normalized velocity, so the lead is delay times one unit regardless of speed,
-        // e.g. 0.05 units forward at any speed.
-        var dist = target.velocity.normalized * delaySecondsAhead;
+        // The lead is how far the car moves in that time, e.g. 0.5 units forward at 10 units/s.
+        var dist = target.velocity * delaySecondsAhead;
 
         // Moves half the remaining gap each physics step, so the remote copy converges smoothly
         // instead of snapping to each update.

@@ -10,7 +10,7 @@ public struct Span {
     public float startDist, endDist;
 
     public bool Contains(float f) {
-        return f > (startDist - Mathf.Epsilon) && f < endDist;
+        return f >= (startDist - Mathf.Epsilon) && f < endDist;
     }
 }
 

@@ -290,8 +290,8 @@ public partial class Wheeler : MonoBehaviour
 
         }
 
-        // SauceDir is the sum of the valid ground normals. If none are valid it is zero, and
-        // LookRotation gets zero vectors.
+        // SauceDir is the sum of the valid ground normals. If none are valid it is zero, and the
+        // car is not turned.
         var newForward = transform.forward.Project(SauceDir.normalized);
 
         var upDownRotation = Quaternion.LookRotation(newForward, SauceDir);
@@ -303,6 +303,7 @@ public partial class Wheeler : MonoBehaviour
 
         // The Slerp factor is strength × deltaTime. At 40 and 0.02 it is 0.8, which is clamped to
         // at most 1.
+        if (SauceDir != Vector3.zero)
         rb.MoveRotation(Quaternion.Slerp(transform.rotation, upDownRotation, snapRotationToGroundStrength * Time.deltaTime));
     }
 
@@ -319,7 +320,8 @@ public partial class Wheeler : MonoBehaviour
 
     void Update()
     {
-
+        // Key-down is read once per rendered frame, so each press flips once.
+        FlipForFun();
     }
 
     void encourageAlongTrack()
@@ -358,8 +360,6 @@ public partial class Wheeler : MonoBehaviour
             CorrectToGround();
             AddDownForce();
         }
-
-        FlipForFun();
 
         float torque = 0;
         if (Input.GetKey(kForward))

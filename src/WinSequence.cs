@@ -22,6 +22,7 @@ public class WinSequence : MonoBehaviour {
         winPanel.gameObject.SetActive(true);
         // Any team other than None or Red is shown as Blue.
         winText.text = team == Team.None ? "Nobody won": (team == Team.Red ? "Red" : "Blue") + " team wins";
+        winText.color = (team == Team.Red ? Color.red : Color.blue);
         yield return new WaitForSeconds(4);
         winPanel.gameObject.SetActive(false);
         // Completed is invoked only after the 4 second wait. Stopping the coroutine early skips it
@@ -32,8 +33,7 @@ public class WinSequence : MonoBehaviour {
     {
         winPanel.gameObject.SetActive(true);
         winText.text = "GOAL";
-        // Any team other than Red gets blue. The colour is never reset, so later win text keeps
-        // it.
+        // Any team other than Red gets blue.
         winText.color = (team == Team.Red ? Color.red : Color.blue);
         yield return new WaitForSeconds(4);
         winPanel.gameObject.SetActive(false);

@@ -29,6 +29,13 @@ public class DriveTests
         var rb = car.GetComponent<Rigidbody>();
         Host.Press(10, KeyCode.E);
         Assert.Equal(5f, rb.velocity.y, 3);
+        // A press followed by a rendered frame with no physics step still jumps.
+        EngineHost.Hold(KeyCode.E);
+        EngineHost.Frame();
+        EngineHost.Hold();
+        car.SendMessage("Update");
+        EngineHost.Frame();
+        Assert.Equal(10f, rb.velocity.y, 3);
     }
 
     [Fact]

@@ -46,6 +46,17 @@ public class JoinTests
         EngineHost.Frame(50);
         Assert.StartsWith(car.name + " joined", scene.announceText.text);
 
+        // Stopping and starting the host again walks a second load-out through its steps.
+        Host.Press(1, KeyCode.X);
+        Host.Press(1, KeyCode.H);
+        EngineHost.Frame(2);
+        scene.nameInput.text = "Bob";
+        Host.Click("Next");
+        Host.Click("AvatarRight");
+        Host.Click("Next");
+        Host.Click("Next");
+        Assert.Equal(("Bob", LoadOut.AvatarE.Baxter), (loi.name, loi.avatar));
+
         car = Host.JoinedCar(out scene, "");
         Assert.StartsWith("hello", car.GetLoadOutInfo().name);
         Assert.Equal(new LoadOut().name, car.GetLoadOutInfo().name);

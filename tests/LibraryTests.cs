@@ -51,6 +51,7 @@ public class LibraryTests
         Assert.Empty(new Vector3Int(2, 0, 1).iterateBox());
         Assert.Equal(new Vector3(1, -1, 0), new Vector3Int(2, -2, 1).iterateBoxV().Last());
         Assert.Equal(new Vector3(1, 0, 0), new Vector3(2, -1, 1).Iter().Last());
+        Assert.Equal(2, new Vector3(1.5f, 1, 1).Iter().Take(10).Count());
         Assert.Equal(16, new Vector3Int(2, 1, 1).iterateCenteredBoxV().Count());
         Assert.Equal(new Vector3(-2, -1, -1), new Vector3(2, 1, 1).AbsIter().First());
 

@@ -67,6 +67,14 @@ public class MagicCarpetTests
         // The side offset of 2 is held along the first leg.
         Assert.All(targets.Skip(20).Take(90), t => Assert.Equal(2f, t.x, 4));
         Assert.True(targets.Zip(targets.Skip(1), (a, b) => (b - a).magnitude).All(d => d > 0 && d < 1));
+
+        // At a speed that covers more than a segment in one step, each segment takes one step.
+        EngineHost.Set(carpet, "speed", 500f);
+        carpet.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+        for (targets.Clear(); car.isOnMagicCarpet && targets.Count < 1000; EngineHost.Frame())
+            targets.Add(car.magicCarpetMoveTarget.center.position);
+        Assert.NotEmpty(targets);
+        Assert.All(targets, t => Assert.False(float.IsNaN(t.x), t.ToString()));
     }
 
     [Fact]

@@ -44,6 +44,11 @@ public class WeaponTests
         Assert.Equal(MPBaseWeapon.WeaponType.Mushroom, arsenal.GetDeployed()._type);
         Fire();
         Assert.Single(Object.FindObjectsOfType<Mushroom>());
+
+        // Its lifetime of 8 s over, the missile that hit nothing explodes and is removed.
+        EngineHost.Frame(400);
+        Assert.False(missile);
+        Assert.NotEmpty(Object.FindObjectsOfType<Explosion>());
     }
 
     [Fact]

@@ -48,6 +48,12 @@ namespace MP
             Enqueue(new Announcement { text = GetComponent<MPCarController>().name + " joined " + DbugNetStatus() });
         }
 
+        void OnDestroy()
+        {
+            // Only the server's copy added a listener.
+            if (_q) _q.announceEvent.RemoveListener(Broadcast);
+        }
+
         void Broadcast(Announcement ann)
         {
             RpcAnnounce(ann);

@@ -76,12 +76,12 @@ namespace MP
 			MoveInput.steering = CrossPlatformInputManager.GetAxis("Horizontal");
 			MoveInput.accel = CrossPlatformInputManager.GetAxis("Vertical");
 			MoveInput.footbrake = MoveInput.accel;
-			MoveInput.jump = Input.GetKeyDown(jumpKey) ? 1f : 0f;
+			MoveInput.jump = Input.GetKeyDown(jumpKey) ? 1f : MoveInput.jump;
 			MoveInput.leftShift = Input.GetKey(lShift);
 			//We do not want to poll the inputs. We want to know if one switched state in this frame. Thats why we have different update rules.
 			MoveInput.fire.Update();
-			MoveInput.toggleTreeStealth = Input.GetKeyDown(treeStealthKey);
-			MoveInput.toggleWeapon = Input.GetKeyDown(toggleWeaponKey);
+			MoveInput.toggleTreeStealth |= Input.GetKeyDown(treeStealthKey);
+			MoveInput.toggleWeapon |= Input.GetKeyDown(toggleWeaponKey);
 
 			if (Input.GetKeyDown(toggleTPSModeKey))
 			{
@@ -126,7 +126,7 @@ namespace MP
 			}
 
 			// Input is gathered every frame here, where key-down events are reliable, and applied
-			// to the car in FixedUpdate.
+			// to the car in FixedUpdate. A press is kept until a FixedUpdate has applied it.
 			if (DebugAltKeyboardMoves)
 			{
 				AMoveInput.Reset();
@@ -135,7 +135,6 @@ namespace MP
 			}
 			else
 			{
-				MoveInput.Reset();
 				UpdateMoves();
 				MoveInput.handbrake = CrossPlatformInputManager.GetAxis("Jump");
 			}
@@ -186,6 +185,9 @@ namespace MP
 			else
 			{
 				m_Car.Move(MoveInput);
+				// The presses are spent; the axes hold until the next Update reads them again.
+				MoveInput.jump = 0f;
+				MoveInput.toggleTreeStealth = MoveInput.toggleWeapon = false;
 			}
 
         }

@@ -302,11 +302,11 @@ namespace MP
                     // turnCarTowardsPath 0 keeps startDir and 1 follows the path direction. The
                     // blend is not normalized.
                     targ.direction = Vector3.Lerp(startDir,
-                        Vector3.Lerp(cur.direction, next.direction, (float)j / Mathf.Floor(segmentsPerStep)),
+                        Vector3.Lerp(cur.direction, next.direction, (float)j / Mathf.Max(1f, Mathf.Floor(segmentsPerStep))),
                         turnCarTowardsPath);
                     var w = Vector3.Cross(targ.direction, Vector3.up);
                     targ.position = Vector3.Lerp(cur.position, next.position, 
-                        (float)j/  Mathf.Floor(segmentsPerStep));
+                        (float)j/  Mathf.Max(1f, Mathf.Floor(segmentsPerStep)));
                     // Width is sampled by index fraction here, which stays below 1.
                     var currectWidth = widthCurve.Eval((float)i / (float)points.Count);
 

@@ -85,9 +85,8 @@ public partial class Missile : NetworkBehaviour
 	}
 
 	protected bool OwnerIsLocalPlayer(){
-		// Uses only the server lookup, so creatorGO is null wherever that lookup fails, and
-		// GetComponent on it throws.
-		GameObject creatorGO = NetworkServer.FindLocalObject (damageInfo.damagerNinstID);
+		// Finds the creator as FindCar does: the server lookup, then the cars by netId on clients.
+		GameObject creatorGO = FindCar ().gameObject;
 		NetworkBehaviour nBeha;
 		if (nBeha = creatorGO.GetComponent<NetworkBehaviour> ()) {
 			return nBeha.isLocalPlayer;
@@ -186,6 +185,7 @@ public partial class Missile : NetworkBehaviour
 			rb.MoveRotation (Quaternion.Slerp (rb.rotation, Quaternion.LookRotation (toTargPos), seekingness));
 			yield return new WaitForFixedUpdate ();
 		}
+		doExplode ();
 	}
 
 	protected virtual IEnumerator LaunchOLD(){

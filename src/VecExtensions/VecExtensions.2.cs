@@ -12,9 +12,9 @@ namespace VecExtensions {
             var s = Sign(v);
             // Each axis steps from 0 toward v and stops before v, so (2,-1,1) yields (0,0,0) and
             // (1,0,0).
-            for (var x=0; x != v.x; x += (int)s.x) {
-                for (var y=0; y != v.y; y += (int)s.y) {
-                    for (var z=0; z != v.z; z += (int)s.z) {
+            for (var x=0; Mathf.Abs(x) < Mathf.Abs(v.x); x += (int)s.x) {
+                for (var y=0; Mathf.Abs(y) < Mathf.Abs(v.y); y += (int)s.y) {
+                    for (var z=0; Mathf.Abs(z) < Mathf.Abs(v.z); z += (int)s.z) {
                         var vv = new Vector3( (int)x, (int)y, (int)z );
                         yield return vv ;
                     }

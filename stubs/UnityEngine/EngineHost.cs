@@ -187,6 +187,7 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is Component c)
             {
+                if (c is MonoBehaviour mb && mb.m_Awoken) Call(mb, "OnDestroy", null);
                 c.m_Destroyed = true;
                 c.gameObject.m_Components.Remove(c);
                 return;
@@ -194,6 +195,7 @@ namespace UnityEngine
             var go = (GameObject)obj;
             foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
             go.transform.SetParent(null, false);
+            foreach (var mb in go.m_Components.OfType<MonoBehaviour>()) if (mb.m_Awoken) Call(mb, "OnDestroy", null);
             foreach (var comp in go.m_Components) comp.m_Destroyed = true;
             go.m_Destroyed = true;
             s_Objects.Remove(go);

@@ -33,7 +33,8 @@ public class UILazySusan : MonoBehaviour {
 
     public void AddOrSet(int key, Transform t){
         if(items.ContainsKey(key)){
-            Destroy( items[key].t.gameObject );
+            // Clear may have destroyed the item already.
+            if(items[key].t) Destroy( items[key].t.gameObject );
             items.Remove(key);
         }
         items[key] = new AngleAtTransform{ t = Instantiate(t) };

@@ -66,9 +66,9 @@ namespace MP.Util
 
 			mesh.vertices = vertices.ToArray();
 			mesh.uv = uvs.ToArray();
+			mesh.triangles = triangles.ToArray();
 			mesh.RecalculateNormals();
 			mesh.UploadMeshData(false);
-			mesh.triangles = triangles.ToArray();
 		}
 	}
 }
